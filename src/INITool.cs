@@ -40,34 +40,36 @@ namespace MLLoginForPC
                 List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path, Encoding.Default)) : new List<string>();
                 string current = null;
                 int sectionEnd = -1;
-                for (int i = 0; i < lines.Count; i++)
+                int keyLine = -1;
+                for (int i = 0; i < lines.Count && keyLine < 0; i++)
                 {
                     string sectionName = getSectionName(lines[i]);
                     if (sectionName != null)
                     {
                         current = sectionName;
-                        if (isSection(current, section))
-                        {
-                            sectionEnd = i + 1;
-                        }
                     }
                     else if (isKeyLine(lines[i], current, section, key))
                     {
-                        lines[i] = key + "=" + value;
-                        File.WriteAllLines(path, lines, Encoding.Default);
-                        return 1;
+                        keyLine = i;
                     }
-                    else if (isSection(current, section) && lines[i].Trim().Length > 0)
+                    if (isSection(current, section) && lines[i].Trim().Length > 0)
                     {
                         sectionEnd = i + 1;
                     }
                 }
-                if (sectionEnd < 0)
+                if (keyLine >= 0)
                 {
-                    lines.Add("[" + section + "]");
-                    sectionEnd = lines.Count;
+                    lines[keyLine] = key + "=" + value;
                 }
-                lines.Insert(sectionEnd, key + "=" + value);
+                else
+                {
+                    if (sectionEnd < 0)
+                    {
+                        lines.Add("[" + section + "]");
+                        sectionEnd = lines.Count;
+                    }
+                    lines.Insert(sectionEnd, key + "=" + value);
+                }
                 File.WriteAllLines(path, lines, Encoding.Default);
                 return 1;
             }

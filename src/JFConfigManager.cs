@@ -9,6 +9,10 @@ namespace MLLoginForPC
     internal class JFConfigManager
     {
         private const string section = "CONFIG";
+        private const string defaultStartExeName = "cg.exe";
+        private const string defaultPCVersion = "1.0.0";
+        private const string defaultServerVersion = "0";
+        private const string defaultScriptsCRCURL = "https://pcgame.example/update/script_CRC.ini";
 
         private string configPath = JFHelpTool.GetProjectPath() + "\\config.ini";
 
@@ -17,11 +21,11 @@ namespace MLLoginForPC
             if (!File.Exists(configPath))
             {
                 INITool.Write(section, "GamePath", "", configPath);
-                INITool.Write(section, "StartExeName", "cg.exe", configPath);
-                INITool.Write(section, "PCVersion", "1.0.0", configPath);
-                INITool.Write(section, "ServerVersion", "0", configPath);
+                INITool.Write(section, "StartExeName", defaultStartExeName, configPath);
+                INITool.Write(section, "PCVersion", defaultPCVersion, configPath);
+                INITool.Write(section, "ServerVersion", defaultServerVersion, configPath);
                 INITool.Write(section, "MarkettingFlag", "0", configPath);
-                INITool.Write(section, "ScriptsCRCURL", "https://pcgame.example/update/script_CRC.ini", configPath);
+                INITool.Write(section, "ScriptsCRCURL", defaultScriptsCRCURL, configPath);
             }
         }
 
@@ -37,17 +41,17 @@ namespace MLLoginForPC
 
         public string getStartExeName()
         {
-            return INITool.Read(section, "StartExeName", "cg.exe", configPath);
+            return INITool.Read(section, "StartExeName", defaultStartExeName, configPath);
         }
 
         public string getPCVersion()
         {
-            return INITool.Read(section, "PCVersion", "1.0.0", configPath);
+            return INITool.Read(section, "PCVersion", defaultPCVersion, configPath);
         }
 
         public string getServerVersion()
         {
-            return INITool.Read(section, "ServerVersion", "0", configPath);
+            return INITool.Read(section, "ServerVersion", defaultServerVersion, configPath);
         }
 
         public void setServerVersion(string version)
@@ -68,7 +72,7 @@ namespace MLLoginForPC
 
         public string getSricptsCRCINIDownloadURL()
         {
-            return INITool.Read(section, "ScriptsCRCURL", "https://pcgame.example/update/script_CRC.ini", configPath);
+            return INITool.Read(section, "ScriptsCRCURL", defaultScriptsCRCURL, configPath);
         }
 
         public string readINIAllContent(string path)
