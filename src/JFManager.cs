@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.AccessControl;
+using System.Security.Principal;
 using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using System.Windows;
@@ -52,8 +53,8 @@ namespace MLLoginForPC
 
         private void setFileRole(string foldPath)
         {
-            DirectorySecurity directorySecurity = new DirectorySecurity();
-            directorySecurity.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+            DirectorySecurity directorySecurity = Directory.GetAccessControl(foldPath);
+            directorySecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.Modify, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
             Directory.SetAccessControl(foldPath, directorySecurity);
         }
 
