@@ -311,6 +311,10 @@ namespace MLLoginForPC
             {
                 Console.WriteLine(ex);
                 JFManager.enterGameFlag = false;
+                if (callback != null)
+                {
+                    callback.enterGame(true, false, null, "0");
+                }
             }
         }
 
