@@ -74,10 +74,17 @@ namespace MLLoginForPC
             }
             catch (Exception ex)
             {
-                sw = File.AppendText(fileDateLog);
-                sw.WriteLine(DateTime.Now.ToString("日志记录错误HH:mm:ss") + " " + ex.Message + " " + msg + "\n");
-                sw.Flush();
-                sw.Close();
+                try
+                {
+                    sw = File.AppendText(fileDateLog);
+                    sw.WriteLine(DateTime.Now.ToString("日志记录错误HH:mm:ss") + " " + ex.Message + " " + msg + "\n");
+                    sw.Flush();
+                    sw.Close();
+                }
+                catch (Exception)
+                {
+                    //日志文件仍无法写入，不再抛出
+                }
             }
         }
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
@@ -542,12 +549,12 @@ namespace MLLoginForPC
         private void SaveGamePath_Closed(object sender, EventArgs e)
         {
             MainBoder.IsEnabled = true;
+            canMove = true;
             if (JFManager.shared.canOpenGame())
             {
                 var serverlist = JFManager.shared.getServers();
                 refreshServerListUI(serverlist);
                 initWindowData();
-                canMove = true;
             }
         }
         private void clickedUpdateButtonAction(Object sender, RoutedEventArgs e)
