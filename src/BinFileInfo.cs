@@ -11,16 +11,16 @@ namespace MLLoginForPC
         public int versionNumber;
         public string filename;
 
-        public void init(string in_filename)
+        public void init(string filename)
         {
-            filename = in_filename;
+            this.filename = filename;
             foreach (string type in binTypes)
             {
-                int index = in_filename.LastIndexOf(type);
+                int index = filename.LastIndexOf(type);
                 if (index >= 0)
                 {
                     typeName = type;
-                    versionNumber = int.Parse(in_filename.Substring(index + type.Length).Replace(".bin", ""));
+                    versionNumber = int.Parse(filename.Substring(index + type.Length).Replace(".bin", ""));
                     return;
                 }
             }

@@ -20,10 +20,10 @@ namespace MLLoginForPC
         private string filePath;
         private DownloadInterfaceDelegate downloadDelegate;
 
-        public JFDownloadTool(string url, DownloadInterfaceDelegate in_delegate, string in_type, string folder)
+        public JFDownloadTool(string url, DownloadInterfaceDelegate downloadDelegate, string type, string folder)
         {
-            downloadDelegate = in_delegate;
-            type = in_type;
+            this.downloadDelegate = downloadDelegate;
+            this.type = type;
             string fileName;
             if (type == "scriptCRC")
             {

@@ -19,10 +19,10 @@ namespace MLLoginForPC
         public string statusName;
         public Color stateColor;
 
-        //in_source: "<ip> PORT:<port> ..."
-        public void init(string in_source, List<object> list)
+        //record: "<ip> PORT:<port> ..."，serverNames: ServerNames.ini 的 data
+        public void init(string record, List<object> serverNames)
         {
-            string[] words = in_source.Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] words = record.Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             serverIP = words.Length > 0 ? words[0] : "";
             port = "";
             foreach (string word in words)
@@ -37,11 +37,11 @@ namespace MLLoginForPC
             serverName = serverIP + ":" + port;
             aryName = "";
             setStatusAndStatusName("", "");
-            if (list == null)
+            if (serverNames == null)
             {
                 return;
             }
-            foreach (object obj in list)
+            foreach (object obj in serverNames)
             {
                 IDictionary<string, object> item = obj as IDictionary<string, object>;
                 if (item != null && serverIP.Equals(getValue(item, "ip")) && port.Equals(getValue(item, "port")))
@@ -60,19 +60,19 @@ namespace MLLoginForPC
             return item.TryGetValue(key, out value) && value != null ? value.ToString() : "";
         }
 
-        public void setStatusAndStatusName(string in_status, string in_statusName)
+        public void setStatusAndStatusName(string status, string statusName)
         {
-            status = in_status;
-            statusName = in_statusName;
-            if (in_status == "1")
+            this.status = status;
+            this.statusName = statusName;
+            if (status == "1")
             {
                 stateColor = Colors.Green;
             }
-            else if (in_status == "2")
+            else if (status == "2")
             {
                 stateColor = Colors.Orange;
             }
-            else if (in_status == "3")
+            else if (status == "3")
             {
                 stateColor = Colors.Red;
             }
