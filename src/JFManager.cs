@@ -504,7 +504,7 @@ namespace MLLoginForPC
                 bool flag2 = serverNameList != null && serverNameList.ContainsKey("data");
                 if (flag2)
                 {
-                    list = ((object[])serverNameList["data"]).ToList<object>();
+                    list = ((object[])serverNameList["data"]).ToList();
                 }
                 List<List<ServerInfo>> list2 = new List<List<ServerInfo>>();
                 List<ServerInfo> list3 = new List<ServerInfo>();
@@ -1182,7 +1182,7 @@ namespace MLLoginForPC
             if (flag)
             {
                 this.timer = new DispatcherTimer();
-                this.timer.Interval = TimeSpan.FromMilliseconds((double)this.interval);
+                this.timer.Interval = TimeSpan.FromMilliseconds(this.interval);
                 this.timer.Tick += this.timer_Tick;
             }
         }

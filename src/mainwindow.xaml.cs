@@ -51,7 +51,7 @@ namespace MLLoginForPC
         }
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            ErrLog((string)((Exception)e.ExceptionObject).ToString());
+            ErrLog(((Exception)e.ExceptionObject).ToString());
         }
         static void ErrLog(string msg)
         {
