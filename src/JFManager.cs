@@ -230,17 +230,17 @@ namespace MLLoginForPC
         public void checkNotiFlag(JFEnterGameInterface callback)
         {
             string action = "https://pcgame.example/game/notice";
-            string text2 = "<NOTICE_SIGNATURE_KEY>"; //请求的key
-            string text3 = "MLBB"; //请求的code
+            string signKey = "<NOTICE_SIGNATURE_KEY>"; //请求的key
+            string gameCode = "MLBB"; //请求的code
             string timeStampForMSeconds = JFHelpTool.GetTimeStampForMSeconds(); //取得当前时间
             string pcversion = this.configMgr.getPCVersion(); //当前启动器版本
             string serverVersion = this.configMgr.getServerVersion();
-            string value = JFHelpTool.Encrypt_MD5(text3 + timeStampForMSeconds + serverVersion + pcversion + text2);
-            string in_query = string.Format("timestamp={0}&signature={1}&gamecode={2}&gameVersion={3}&startVersion={4}", new object[]
+            string signature = JFHelpTool.Encrypt_MD5(gameCode + timeStampForMSeconds + serverVersion + pcversion + signKey);
+            string param = string.Format("timestamp={0}&signature={1}&gamecode={2}&gameVersion={3}&startVersion={4}", new object[]
             {
                 timeStampForMSeconds,
-                value,
-                text3,
+                signature,
+                gameCode,
                 serverVersion,
                 pcversion
             });
@@ -252,14 +252,14 @@ namespace MLLoginForPC
                     Action = action
                 };
 
-                tcpClientHttpRequest.Send(in_query);
+                tcpClientHttpRequest.Send(param);
                 if (!string.IsNullOrEmpty(tcpClientHttpRequest.Response.Xml))
                 {
                     //JSON 反序列化获取结果
                     JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
                     var dictionary = (Dictionary<string, object>)javaScriptSerializer.DeserializeObject(tcpClientHttpRequest.Response.Xml);
-                    var text5 = (string)dictionary["code"];
-                    if ("1000".Equals(text5))
+                    var code = (string)dictionary["code"];
+                    if ("1000".Equals(code))
                     {
                         bool canEnter = true;
                         bool noticeState = false;
@@ -322,20 +322,20 @@ namespace MLLoginForPC
         {
             string action = "https://log.example/ads/eventlog";
             string signKey = "<EVENT_SIGNATURE_KEY>";
-            string pCIndentification = JFHelpTool.getPCIndentification();
-            string text = "start_game";
+            string machineId = JFHelpTool.getPCIndentification();
+            string eventName = "start_game";
             string timeStampForMSeconds = JFHelpTool.GetTimeStampForMSeconds();
-            string text2 = "pc";
-            string text3 = "MLBB";
-            string value = JFHelpTool.Encrypt_MD5(text + text2 + pCIndentification + timeStampForMSeconds + signKey);
-            string in_query = string.Format("machineid={0}&event_name={1}&timestamp={2}&comefrom={3}&signature={4}&gamecode={5}", new object[]
+            string comeFrom = "pc";
+            string gameCode = "MLBB";
+            string signature = JFHelpTool.Encrypt_MD5(eventName + comeFrom + machineId + timeStampForMSeconds + signKey);
+            string param = string.Format("machineid={0}&event_name={1}&timestamp={2}&comefrom={3}&signature={4}&gamecode={5}", new object[]
             {
-                pCIndentification,
-                text,
+                machineId,
+                eventName,
                 timeStampForMSeconds,
-                text2,
-                value,
-                text3
+                comeFrom,
+                signature,
+                gameCode
             });
             try
             {
@@ -344,7 +344,7 @@ namespace MLLoginForPC
                     Method = "POST",
                     Action = action
                 };
-                tcpClientHttpRequest.Send(in_query);
+                tcpClientHttpRequest.Send(param);
             }
             catch (Exception ex)
             {
@@ -359,20 +359,20 @@ namespace MLLoginForPC
             {
                 string action = "https://log.example/ads/eventlog";
                 string signKey = "<EVENT_SIGNATURE_KEY>";
-                string pCIndentification = JFHelpTool.getPCIndentification();
-                string text = "installation";
+                string machineId = JFHelpTool.getPCIndentification();
+                string eventName = "installation";
                 string timeStampForMSeconds = JFHelpTool.GetTimeStampForMSeconds();
-                string text2 = "pc";
-                string text3 = "MLBB";
-                string value = JFHelpTool.Encrypt_MD5(text + text2 + pCIndentification + timeStampForMSeconds + signKey);
-                string in_query = string.Format("machineid={0}&event_name={1}&timestamp={2}&comefrom={3}&signature={4}&gamecode={5}", new object[]
+                string comeFrom = "pc";
+                string gameCode = "MLBB";
+                string signature = JFHelpTool.Encrypt_MD5(eventName + comeFrom + machineId + timeStampForMSeconds + signKey);
+                string param = string.Format("machineid={0}&event_name={1}&timestamp={2}&comefrom={3}&signature={4}&gamecode={5}", new object[]
                 {
-                    pCIndentification,
-                    text,
+                    machineId,
+                    eventName,
                     timeStampForMSeconds,
-                    text2,
-                    value,
-                    text3
+                    comeFrom,
+                    signature,
+                    gameCode
                 });
                 try
                 {
@@ -381,14 +381,14 @@ namespace MLLoginForPC
                         Method = "POST",
                         Action = action
                     };
-                    tcpClientHttpRequest.Send(in_query);
+                    tcpClientHttpRequest.Send(param);
                     Console.WriteLine(tcpClientHttpRequest.Response.Xml);
                     bool flag = !string.IsNullOrEmpty(tcpClientHttpRequest.Response.Xml);
                     if (flag)
                     {
                         JavaScriptSerializer javaScriptSerializer = new JavaScriptSerializer();
-                        string text5 = (string)((IDictionary<string, object>)javaScriptSerializer.DeserializeObject(tcpClientHttpRequest.Response.Xml))["code"];
-                        bool flag2 = !"1000".Equals(text5);
+                        string code = (string)((IDictionary<string, object>)javaScriptSerializer.DeserializeObject(tcpClientHttpRequest.Response.Xml))["code"];
+                        bool flag2 = !"1000".Equals(code);
                         if (flag2)
                         {
                             bool flag3 = JFManager.markettingNumberFlag < 2;
@@ -400,7 +400,7 @@ namespace MLLoginForPC
                         }
                         else
                         {
-                            bool flag4 = "1000".Equals(text5);
+                            bool flag4 = "1000".Equals(code);
                             if (flag4)
                             {
                                 this.configMgr.setMarkettingFlag();
