@@ -551,20 +551,20 @@ namespace MLLoginForPC
             this.allupdateFiles.Clear();
             this.tempAllupdateFiles.Clear();
             this.curBinInfoDic.Clear();
-            string text = this.configMgr.getGamePath() + "\\script.ini";
-            string text2 = this.configMgr.getGamePath() + "\\bin";
-            List<string> list = INITool.ReadAllSections(text);
-            foreach (string text3 in Directory.GetFiles(text2, "*.bin"))
+            string scriptPath = this.configMgr.getGamePath() + "\\script.ini";
+            string binPath = this.configMgr.getGamePath() + "\\bin";
+            List<string> sections = INITool.ReadAllSections(scriptPath);
+            foreach (string binFile in Directory.GetFiles(binPath, "*.bin"))
             {
-                string in_filename = text3.Replace(text2 + "\\", "");
-                bool flag = in_filename.Contains("Graphic_Joy_EX2_") || in_filename.Contains("GraphicInfo_Joy_EX2_") || in_filename.Contains("Anime_Joy_EX2_") || in_filename.Contains("AnimeInfo_Joy_EX2_");
+                string binName = binFile.Replace(binPath + "\\", "");
+                bool flag = binName.Contains("Graphic_Joy_EX2_") || binName.Contains("GraphicInfo_Joy_EX2_") || binName.Contains("Anime_Joy_EX2_") || binName.Contains("AnimeInfo_Joy_EX2_");
                 if (flag)
                 {
-                    bool flag2 = !in_filename.Contains("_CH");
+                    bool flag2 = !binName.Contains("_CH");
                     if (flag2)
                     {
                         BinFileInfo item = default(BinFileInfo);
-                        item.init(in_filename);
+                        item.init(binName);
                         bool flag3 = this.curBinInfoDic.ContainsKey(item.typeName);
                         if (flag3)
                         {
@@ -582,24 +582,24 @@ namespace MLLoginForPC
                     }
                 }
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < sections.Count; i++)
             {
-                string text4 = list[i];
-                string methodType = INITool.Read(text4, "method", "", text);
-                string crc = INITool.Read(text4, "crc", "", text);
-                string path = INITool.Read(text4, "path", "", text);
-                string filename = INITool.Read(text4, "filename", "", text);
-                string text5 = INITool.Read(text4, "url", "", text);
-                string text6 = this.configMgr.getGamePath() + "\\" + path + filename;
-                if (!this.isInsideFolder(this.configMgr.getGamePath(), text6) || !this.isInsideFolder(this.tempBinPath, this.tempBinPath + "\\" + filename))
+                string section = sections[i];
+                string methodType = INITool.Read(section, "method", "", scriptPath);
+                string crc = INITool.Read(section, "crc", "", scriptPath);
+                string path = INITool.Read(section, "path", "", scriptPath);
+                string filename = INITool.Read(section, "filename", "", scriptPath);
+                string url = INITool.Read(section, "url", "", scriptPath);
+                string gameFilePath = this.configMgr.getGamePath() + "\\" + path + filename;
+                if (!this.isInsideFolder(this.configMgr.getGamePath(), gameFilePath) || !this.isInsideFolder(this.tempBinPath, this.tempBinPath + "\\" + filename))
                 {
                     continue;
                 }
                 bool flag5 = "replace".Equals(methodType);
                 if (flag5)
                 {
-                    string fileCRC = JFCRCTool.GetFileCRC32(text6);
-                    bool flag6 = File.Exists(text6);
+                    string fileCRC = JFCRCTool.GetFileCRC32(gameFilePath);
+                    bool flag6 = File.Exists(gameFilePath);
                     if (flag6)
                     {
                         bool flag7 = !fileCRC.Equals(crc);
@@ -608,10 +608,10 @@ namespace MLLoginForPC
                             UpdateFileInfo updateFileInfo = new UpdateFileInfo();
                             updateFileInfo.originFileName = filename;
                             updateFileInfo.downloadFileName = filename;
-                            updateFileInfo.path = text6;
+                            updateFileInfo.path = gameFilePath;
                             updateFileInfo.crc = crc;
-                            updateFileInfo.section = text4;
-                            updateFileInfo.downloadURL = text5;
+                            updateFileInfo.section = section;
+                            updateFileInfo.downloadURL = url;
                             updateFileInfo.methodType = "replace";
                             this.allupdateFiles.Add(updateFileInfo);
                             this.tempAllupdateFiles.Add(updateFileInfo);
@@ -622,10 +622,10 @@ namespace MLLoginForPC
                         UpdateFileInfo updateFileInfo = new UpdateFileInfo();
                         updateFileInfo.originFileName = filename;
                         updateFileInfo.downloadFileName = filename;
-                        updateFileInfo.path = text6;
+                        updateFileInfo.path = gameFilePath;
                         updateFileInfo.crc = crc;
-                        updateFileInfo.section = text4;
-                        updateFileInfo.downloadURL = text5;
+                        updateFileInfo.section = section;
+                        updateFileInfo.downloadURL = url;
                         updateFileInfo.methodType = "replace";
                         this.allupdateFiles.Add(updateFileInfo);
                         this.tempAllupdateFiles.Add(updateFileInfo);
@@ -636,54 +636,54 @@ namespace MLLoginForPC
                     bool flag8 = "append".Equals(methodType);
                     if (flag8)
                     {
-                        string[] array = text5.Split(new char[]
+                        string[] urlParts = url.Split(new char[]
                         {
                             '/'
                         });
-                        string text7 = array[array.Length - 1];
-                        if (!this.isInsideFolder(this.tempBinPath, this.tempBinPath + "\\" + text7))
+                        string downloadName = urlParts[urlParts.Length - 1];
+                        if (!this.isInsideFolder(this.tempBinPath, this.tempBinPath + "\\" + downloadName))
                         {
                             continue;
                         }
-                        string text8 = "";
-                        foreach (string text9 in this.curBinInfoDic.Keys)
+                        string binType = "";
+                        foreach (string typeName in this.curBinInfoDic.Keys)
                         {
-                            bool flag9 = text4.Contains(text9);
+                            bool flag9 = section.Contains(typeName);
                             if (flag9)
                             {
-                                text8 = text9;
+                                binType = typeName;
                             }
                         }
-                        bool flag10 = "".Equals(text8);
+                        bool flag10 = "".Equals(binType);
                         if (flag10)
                         {
                             UpdateFileInfo updateFileInfo = new UpdateFileInfo();
                             updateFileInfo.originFileName = filename;
-                            updateFileInfo.downloadFileName = text7;
-                            updateFileInfo.path = text6;
+                            updateFileInfo.downloadFileName = downloadName;
+                            updateFileInfo.path = gameFilePath;
                             updateFileInfo.crc = crc;
-                            updateFileInfo.section = text4;
-                            updateFileInfo.downloadURL = text5;
+                            updateFileInfo.section = section;
+                            updateFileInfo.downloadURL = url;
                             updateFileInfo.methodType = "append";
                             this.allupdateFiles.Add(updateFileInfo);
                             this.tempAllupdateFiles.Add(updateFileInfo);
                         }
                         else
                         {
-                            string[] array2 = text4.Split(new char[]
+                            string[] sectionParts = section.Split(new char[]
                             {
                                 '_'
                             });
-                            bool flag11 = int.Parse(array2[array2.Length - 1]) >= this.curBinInfoDic[text8].versionNumber;
+                            bool flag11 = int.Parse(sectionParts[sectionParts.Length - 1]) >= this.curBinInfoDic[binType].versionNumber;
                             if (flag11)
                             {
                                 UpdateFileInfo updateFileInfo = new UpdateFileInfo();
                                 updateFileInfo.originFileName = filename;
-                                updateFileInfo.downloadFileName = text7;
-                                updateFileInfo.path = text6;
+                                updateFileInfo.downloadFileName = downloadName;
+                                updateFileInfo.path = gameFilePath;
                                 updateFileInfo.crc = crc;
-                                updateFileInfo.section = text4;
-                                updateFileInfo.downloadURL = text5;
+                                updateFileInfo.section = section;
+                                updateFileInfo.downloadURL = url;
                                 updateFileInfo.methodType = "append";
                                 this.allupdateFiles.Add(updateFileInfo);
                                 this.tempAllupdateFiles.Add(updateFileInfo);
