@@ -1053,80 +1053,80 @@ namespace MLLoginForPC
 
         private void handleGameFileMerge(JFManagerInterface callback)
         {
-            string text = this.tempBinPath;
-            string[] files = Directory.GetFiles(text);
-            string text2 = files.Length.ToString();
+            string tempPath = this.tempBinPath;
+            string[] files = Directory.GetFiles(tempPath);
+            string fileCount = files.Length.ToString();
             for (int i = 0; i < files.Length; i++)
             {
-                callback.mergeProgress(text2, i.ToString());
-                string text3 = files[i].Replace(text + "\\", "");
-                bool flag = text3.Contains("Graphic_Joy_EX2_");
+                callback.mergeProgress(fileCount, i.ToString());
+                string fileName = files[i].Replace(tempPath + "\\", "");
+                bool flag = fileName.Contains("Graphic_Joy_EX2_");
                 if (flag)
                 {
-                    BinFileInfo binFileInfo = this.curBinInfoDic["Graphic_Joy_EX2_"];
-                    string text4 = this.configMgr.getGamePath() + "\\bin\\" + binFileInfo.filename;
-                    string text5 = text + "\\" + text3;
-                    bool flag2 = BinTool.mergeBinFile(text4, text5, this.configMgr.getGamePath() + "\\bin", text3);
+                    BinFileInfo binInfo = this.curBinInfoDic["Graphic_Joy_EX2_"];
+                    string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
+                    string piecePath = tempPath + "\\" + fileName;
+                    bool flag2 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
                     if (flag2)
                     {
-                        File.Delete(text4);
-                        File.Delete(text5);
+                        File.Delete(binFilePath);
+                        File.Delete(piecePath);
                     }
                 }
                 else
                 {
-                    bool flag3 = text3.Contains("GraphicInfo_Joy_EX2_");
+                    bool flag3 = fileName.Contains("GraphicInfo_Joy_EX2_");
                     if (flag3)
                     {
-                        BinFileInfo binFileInfo2 = this.curBinInfoDic["GraphicInfo_Joy_EX2_"];
-                        string text6 = this.configMgr.getGamePath() + "\\bin\\" + binFileInfo2.filename;
-                        string text7 = text + "\\" + text3;
-                        bool flag4 = BinTool.mergeBinFile(text6, text7, this.configMgr.getGamePath() + "\\bin", text3);
+                        BinFileInfo binInfo = this.curBinInfoDic["GraphicInfo_Joy_EX2_"];
+                        string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
+                        string piecePath = tempPath + "\\" + fileName;
+                        bool flag4 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
                         if (flag4)
                         {
-                            File.Delete(text6);
-                            File.Delete(text7);
+                            File.Delete(binFilePath);
+                            File.Delete(piecePath);
                         }
                     }
                     else
                     {
-                        bool flag5 = text3.Contains("Anime_Joy_EX2_");
+                        bool flag5 = fileName.Contains("Anime_Joy_EX2_");
                         if (flag5)
                         {
-                            BinFileInfo binFileInfo3 = this.curBinInfoDic["Anime_Joy_EX2_"];
-                            string text8 = this.configMgr.getGamePath() + "\\bin\\" + binFileInfo3.filename;
-                            string text9 = text + "\\" + text3;
-                            bool flag6 = BinTool.mergeBinFile(text8, text9, this.configMgr.getGamePath() + "\\bin", text3);
+                            BinFileInfo binInfo = this.curBinInfoDic["Anime_Joy_EX2_"];
+                            string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
+                            string piecePath = tempPath + "\\" + fileName;
+                            bool flag6 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
                             if (flag6)
                             {
-                                File.Delete(text8);
-                                File.Delete(text9);
+                                File.Delete(binFilePath);
+                                File.Delete(piecePath);
                             }
                         }
                         else
                         {
-                            bool flag7 = text3.Contains("AnimeInfo_Joy_EX2_");
+                            bool flag7 = fileName.Contains("AnimeInfo_Joy_EX2_");
                             if (flag7)
                             {
-                                BinFileInfo binFileInfo4 = this.curBinInfoDic["AnimeInfo_Joy_EX2_"];
-                                string text10 = this.configMgr.getGamePath() + "\\bin\\" + binFileInfo4.filename;
-                                string text11 = text + "\\" + text3;
-                                bool flag8 = BinTool.mergeBinFile(text10, text11, this.configMgr.getGamePath() + "\\bin", text3);
+                                BinFileInfo binInfo = this.curBinInfoDic["AnimeInfo_Joy_EX2_"];
+                                string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
+                                string piecePath = tempPath + "\\" + fileName;
+                                bool flag8 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
                                 if (flag8)
                                 {
-                                    File.Delete(text10);
-                                    File.Delete(text11);
+                                    File.Delete(binFilePath);
+                                    File.Delete(piecePath);
                                 }
                             }
                             else
                             {
                                 UpdateFileInfo updateFileInfo = null;
-                                foreach (UpdateFileInfo updateFileInfo2 in this.allupdateFiles)
+                                foreach (UpdateFileInfo fileInfo in this.allupdateFiles)
                                 {
-                                    bool flag9 = updateFileInfo2.originFileName.Equals(text3);
+                                    bool flag9 = fileInfo.originFileName.Equals(fileName);
                                     if (flag9)
                                     {
-                                        updateFileInfo = updateFileInfo2;
+                                        updateFileInfo = fileInfo;
                                         break;
                                     }
                                 }
@@ -1139,13 +1139,13 @@ namespace MLLoginForPC
                                     {
                                         File.Delete(path);
                                     }
-                                    File.Move(text + "\\" + text3, path);
+                                    File.Move(tempPath + "\\" + fileName, path);
                                 }
                             }
                         }
                     }
                 }
-                callback.mergeProgress(text2, (i + 1).ToString());
+                callback.mergeProgress(fileCount, (i + 1).ToString());
             }
             callback.finishMerge();
         }
