@@ -494,50 +494,50 @@ namespace MLLoginForPC
 
         public List<List<ServerInfo>> getServers()
         {
-            string text = this.configMgr.getGamePath() + "\\data\\argument.ini";
-            bool flag = File.Exists(text);
+            string argumentPath = this.configMgr.getGamePath() + "\\data\\argument.ini";
+            bool flag = File.Exists(argumentPath);
             List<List<ServerInfo>> result;
             if (flag)
             {
                 Dictionary<string, object> serverNameList = this.getServerNameList();
-                List<object> list = null;
+                List<object> serverNames = null;
                 bool flag2 = serverNameList != null && serverNameList.ContainsKey("data");
                 if (flag2)
                 {
-                    list = ((object[])serverNameList["data"]).ToList();
+                    serverNames = ((object[])serverNameList["data"]).ToList();
                 }
-                List<List<ServerInfo>> list2 = new List<List<ServerInfo>>();
-                List<ServerInfo> list3 = new List<ServerInfo>();
-                string[] array = Regex.Split(this.configMgr.readINIAllContent(text), " IP:", RegexOptions.IgnoreCase);
-                for (int i = 1; i < array.Length; i++)
+                List<List<ServerInfo>> groups = new List<List<ServerInfo>>();
+                List<ServerInfo> servers = new List<ServerInfo>();
+                string[] records = Regex.Split(this.configMgr.readINIAllContent(argumentPath), " IP:", RegexOptions.IgnoreCase);
+                for (int i = 1; i < records.Length; i++)
                 {
-                    string in_source = array[i];
+                    string record = records[i];
                     ServerInfo item = default(ServerInfo);
-                    item.init(in_source, list);
-                    list3.Add(item);
+                    item.init(record, serverNames);
+                    servers.Add(item);
                 }
-                Console.Error.WriteLine(JsonConvert.SerializeObject(list3));
+                Console.Error.WriteLine(JsonConvert.SerializeObject(servers));
 
-                foreach (var itemData in list3)
+                foreach (var server in servers)
                 {
-                    List<ServerInfo> list4 = null;
-                    bool flag3 = list2.Count <= 0 || !list2[list2.Count - 1][0].aryName.Equals(itemData.aryName);
+                    List<ServerInfo> group = null;
+                    bool flag3 = groups.Count <= 0 || !groups[groups.Count - 1][0].aryName.Equals(server.aryName);
                     if (flag3)
                     {
-                        list4 = new List<ServerInfo>();
-                        list2.Add(list4);
+                        group = new List<ServerInfo>();
+                        groups.Add(group);
                     }
                     else
                     {
-                        list4 = list2[list2.Count - 1];
+                        group = groups[groups.Count - 1];
                     }
 
-                    ServerInfo item = itemData;
-                    item.aryIndex = list2.Count - 1;
-                    list4.Add(item);
+                    ServerInfo item = server;
+                    item.aryIndex = groups.Count - 1;
+                    group.Add(item);
                 }
 
-                result = list2;
+                result = groups;
             }
             else
             {
