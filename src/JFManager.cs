@@ -711,10 +711,10 @@ namespace MLLoginForPC
 
         public int checkScriptINI(JFManagerInterface callback)
         {
-            string path = this.configMgr.getGamePath() + "\\script_CRC.ini";
-            string text = INITool.Read("CRC", "crc", "", path);
-            string text2 = INITool.Read("CRC", "url", "", path);
-            bool flag = "".Equals(text);
+            string crcPath = this.configMgr.getGamePath() + "\\script_CRC.ini";
+            string crc = INITool.Read("CRC", "crc", "", crcPath);
+            string url = INITool.Read("CRC", "url", "", crcPath);
+            bool flag = "".Equals(crc);
             int result;
             if (flag)
             {
@@ -722,11 +722,11 @@ namespace MLLoginForPC
             }
             else
             {
-                string text3 = this.configMgr.getGamePath() + "\\script.ini";
-                bool flag2 = File.Exists(text3);
+                string scriptPath = this.configMgr.getGamePath() + "\\script.ini";
+                bool flag2 = File.Exists(scriptPath);
                 if (flag2)
                 {
-                    bool flag3 = JFCRCTool.GetFileCRC32(text3).Equals(text);
+                    bool flag3 = JFCRCTool.GetFileCRC32(scriptPath).Equals(crc);
                     if (flag3)
                     {
                         callback.downloadScriptFinish("success");
@@ -734,13 +734,13 @@ namespace MLLoginForPC
                     }
                     else
                     {
-                        this.downloadScript(callback, text2);
+                        this.downloadScript(callback, url);
                         result = 2;
                     }
                 }
                 else
                 {
-                    this.downloadScript(callback, text2);
+                    this.downloadScript(callback, url);
                     result = 2;
                 }
             }
