@@ -23,7 +23,7 @@ namespace MLLoginForPC
         }
 
         //同名進程數量
-        public static int GetCourse(string processName)
+        public static int GetProcessCount(string processName)
         {
             return Process.GetProcessesByName(processName).Length;
         }

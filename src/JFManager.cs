@@ -224,7 +224,7 @@ namespace MLLoginForPC
 
         public int getGameAppOpenCount()
         {
-            return JFHelpTool.GetCourse(this.configMgr.getStartExeName().Replace(".exe", ""));
+            return JFHelpTool.GetProcessCount(this.configMgr.getStartExeName().Replace(".exe", ""));
         }
 
         public void checkNotiFlag(JFEnterGameInterface callback)
