@@ -495,14 +495,12 @@ namespace MLLoginForPC
         public List<List<ServerInfo>> getServers()
         {
             string argumentPath = this.configMgr.getGamePath() + "\\data\\argument.ini";
-            bool flag = File.Exists(argumentPath);
             List<List<ServerInfo>> result;
-            if (flag)
+            if (File.Exists(argumentPath))
             {
                 Dictionary<string, object> serverNameList = this.getServerNameList();
                 List<object> serverNames = null;
-                bool flag2 = serverNameList != null && serverNameList.ContainsKey("data");
-                if (flag2)
+                if (serverNameList != null && serverNameList.ContainsKey("data"))
                 {
                     serverNames = ((object[])serverNameList["data"]).ToList();
                 }
@@ -521,8 +519,7 @@ namespace MLLoginForPC
                 foreach (var server in servers)
                 {
                     List<ServerInfo> group = null;
-                    bool flag3 = groups.Count <= 0 || !groups[groups.Count - 1][0].aryName.Equals(server.aryName);
-                    if (flag3)
+                    if (groups.Count <= 0 || !groups[groups.Count - 1][0].aryName.Equals(server.aryName))
                     {
                         group = new List<ServerInfo>();
                         groups.Add(group);
@@ -714,20 +711,17 @@ namespace MLLoginForPC
             string crcPath = this.configMgr.getGamePath() + "\\script_CRC.ini";
             string crc = INITool.Read("CRC", "crc", "", crcPath);
             string url = INITool.Read("CRC", "url", "", crcPath);
-            bool flag = "".Equals(crc);
             int result;
-            if (flag)
+            if ("".Equals(crc))
             {
                 result = 0;
             }
             else
             {
                 string scriptPath = this.configMgr.getGamePath() + "\\script.ini";
-                bool flag2 = File.Exists(scriptPath);
-                if (flag2)
+                if (File.Exists(scriptPath))
                 {
-                    bool flag3 = JFCRCTool.GetFileCRC32(scriptPath).Equals(crc);
-                    if (flag3)
+                    if (JFCRCTool.GetFileCRC32(scriptPath).Equals(crc))
                     {
                         callback.downloadScriptFinish("success");
                         result = 1;
@@ -1060,14 +1054,12 @@ namespace MLLoginForPC
             {
                 callback.mergeProgress(fileCount, i.ToString());
                 string fileName = files[i].Replace(tempPath + "\\", "");
-                bool flag = fileName.Contains("Graphic_Joy_EX2_");
-                if (flag)
+                if (fileName.Contains("Graphic_Joy_EX2_"))
                 {
                     BinFileInfo binInfo = this.curBinInfoDic["Graphic_Joy_EX2_"];
                     string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
                     string piecePath = tempPath + "\\" + fileName;
-                    bool flag2 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
-                    if (flag2)
+                    if (BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName))
                     {
                         File.Delete(binFilePath);
                         File.Delete(piecePath);
@@ -1075,14 +1067,12 @@ namespace MLLoginForPC
                 }
                 else
                 {
-                    bool flag3 = fileName.Contains("GraphicInfo_Joy_EX2_");
-                    if (flag3)
+                    if (fileName.Contains("GraphicInfo_Joy_EX2_"))
                     {
                         BinFileInfo binInfo = this.curBinInfoDic["GraphicInfo_Joy_EX2_"];
                         string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
                         string piecePath = tempPath + "\\" + fileName;
-                        bool flag4 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
-                        if (flag4)
+                        if (BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName))
                         {
                             File.Delete(binFilePath);
                             File.Delete(piecePath);
@@ -1090,14 +1080,12 @@ namespace MLLoginForPC
                     }
                     else
                     {
-                        bool flag5 = fileName.Contains("Anime_Joy_EX2_");
-                        if (flag5)
+                        if (fileName.Contains("Anime_Joy_EX2_"))
                         {
                             BinFileInfo binInfo = this.curBinInfoDic["Anime_Joy_EX2_"];
                             string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
                             string piecePath = tempPath + "\\" + fileName;
-                            bool flag6 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
-                            if (flag6)
+                            if (BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName))
                             {
                                 File.Delete(binFilePath);
                                 File.Delete(piecePath);
@@ -1105,14 +1093,12 @@ namespace MLLoginForPC
                         }
                         else
                         {
-                            bool flag7 = fileName.Contains("AnimeInfo_Joy_EX2_");
-                            if (flag7)
+                            if (fileName.Contains("AnimeInfo_Joy_EX2_"))
                             {
                                 BinFileInfo binInfo = this.curBinInfoDic["AnimeInfo_Joy_EX2_"];
                                 string binFilePath = this.configMgr.getGamePath() + "\\bin\\" + binInfo.filename;
                                 string piecePath = tempPath + "\\" + fileName;
-                                bool flag8 = BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName);
-                                if (flag8)
+                                if (BinTool.mergeBinFile(binFilePath, piecePath, this.configMgr.getGamePath() + "\\bin", fileName))
                                 {
                                     File.Delete(binFilePath);
                                     File.Delete(piecePath);
@@ -1123,19 +1109,16 @@ namespace MLLoginForPC
                                 UpdateFileInfo updateFileInfo = null;
                                 foreach (UpdateFileInfo fileInfo in this.allupdateFiles)
                                 {
-                                    bool flag9 = fileInfo.originFileName.Equals(fileName);
-                                    if (flag9)
+                                    if (fileInfo.originFileName.Equals(fileName))
                                     {
                                         updateFileInfo = fileInfo;
                                         break;
                                     }
                                 }
-                                bool flag10 = updateFileInfo != null;
-                                if (flag10)
+                                if (updateFileInfo != null)
                                 {
                                     string path = updateFileInfo.path;
-                                    bool flag11 = File.Exists(path);
-                                    if (flag11)
+                                    if (File.Exists(path))
                                     {
                                         File.Delete(path);
                                     }
