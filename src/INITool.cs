@@ -99,10 +99,10 @@ namespace MLLoginForPC
 
         private static string getSectionName(string line)
         {
-            string text = line.Trim();
-            if (text.StartsWith("[") && text.EndsWith("]"))
+            string trimmed = line.Trim();
+            if (trimmed.StartsWith("[") && trimmed.EndsWith("]"))
             {
-                return text.Substring(1, text.Length - 2).Trim();
+                return trimmed.Substring(1, trimmed.Length - 2).Trim();
             }
             return null;
         }

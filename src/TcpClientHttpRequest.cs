@@ -43,13 +43,13 @@ namespace MLLoginForPC
 
                     MemoryStream answer = new MemoryStream();
                     stream.CopyTo(answer);
-                    string text = Encoding.UTF8.GetString(answer.ToArray());
-                    int bodyStart = text.IndexOf("\r\n\r\n");
+                    string reply = Encoding.UTF8.GetString(answer.ToArray());
+                    int bodyStart = reply.IndexOf("\r\n\r\n");
                     if (bodyStart < 0)
                     {
                         throw new IOException("HTTP 回應不完整");
                     }
-                    Response.Xml = text.Substring(bodyStart + 4);
+                    Response.Xml = reply.Substring(bodyStart + 4);
                 }
             }
         }
